@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Text;
 using ExcelDataReader;
 
 namespace Moonlit.Office.Spreadsheet
@@ -17,6 +18,9 @@ namespace Moonlit.Office.Spreadsheet
 
         public static SpreadsheetReader Open(byte[] bytes)
         {
+            // ExcelDataReader decodes legacy workbooks with code pages such as 1252, which modern
+            // .NET has only once this provider is registered.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             var excelReader = ExcelReaderFactory.CreateBinaryReader(new MemoryStream(bytes));
             // A workbook with no result sets has no heading row. The reader is disposed here
             // because no wrapper will own it.
@@ -104,7 +108,7 @@ namespace Moonlit.Office.Spreadsheet
 
         private int GetInt32Internal(int index)
         {
-            return _excelReader.GetInt32(index);
+            return Convert.ToInt32(_excelReader.GetValue(index));
         }
 
         private string GetStringInternal(int index)
@@ -120,7 +124,7 @@ namespace Moonlit.Office.Spreadsheet
 
         private decimal GetDecimalInternal(int index)
         {
-            return _excelReader.GetDecimal(index);
+            return Convert.ToDecimal(_excelReader.GetValue(index));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml;
@@ -67,7 +68,8 @@ namespace Moonlit.Office.Spreadsheet
             {
                 var cell = new Cell
                 {
-                    CellValue = new CellValue(cellTitle)
+                    CellValue = new CellValue(cellTitle),
+                    DataType = CellValues.String,
                 };
                 row.InsertAt(cell, 0);
             }
@@ -88,22 +90,26 @@ namespace Moonlit.Office.Spreadsheet
         {
             var index = GetIndex(title);
             // Dates are written as yyyy-MM-dd text, so the time part is dropped.
-            SetInternal(rowIndex, index, new CellValue(value.ToString("yyyy-MM-dd")));
+            SetInternal(rowIndex, index, new CellValue(value.ToString("yyyy-MM-dd")), CellValues.String);
         }
 
         public void Set(int rowIndex, string title, string value)
         {
             var index = GetIndex(title);
-            SetInternal(rowIndex, index, new CellValue(value));
+            SetInternal(rowIndex, index, new CellValue(value), CellValues.String);
         }
 
-        private void SetInternal(int rowIndex, int index, CellValue cellValue)
+        /// <summary>
+        /// A null dataType leaves the cell a number.
+        /// </summary>
+        private void SetInternal(int rowIndex, int index, CellValue cellValue, EnumValue<CellValues> dataType)
         {
             // The shift skips the heading row, which is element 0 of the sheet data.
             rowIndex++;
             var row = GetOrCreateRow(rowIndex);
             var cell = GetCell(index, row);
             cell.CellValue = cellValue;
+            cell.DataType = dataType;
         }
 
         private static Cell GetCell(int index, Row row)
@@ -145,8 +151,8 @@ namespace Moonlit.Office.Spreadsheet
         public void Set(int rowIndex, string title, decimal value)
         {
             var index = GetIndex(title);
-            // Uses the current culture's decimal format.
-            SetInternal(rowIndex, index, new CellValue(value.ToString()));
+            // Numbers are written in the invariant format that SpreadsheetML expects.
+            SetInternal(rowIndex, index, new CellValue(value.ToString(CultureInfo.InvariantCulture)), null);
         }
     }
 }
