@@ -89,8 +89,8 @@ namespace Moonlit.Office.Spreadsheet
         public void Set(int rowIndex, string title, DateTime value)
         {
             var index = GetIndex(title);
-            // Dates are written as yyyy-MM-dd text, so the time part is dropped.
-            SetInternal(rowIndex, index, new CellValue(value.ToString("yyyy-MM-dd")), CellValues.String);
+            // Dates are written as Gregorian yyyy-MM-dd text, so the time part is dropped.
+            SetInternal(rowIndex, index, new CellValue(value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)), CellValues.String);
         }
 
         public void Set(int rowIndex, string title, string value)

@@ -21,7 +21,9 @@ namespace Moonlit.Office.Spreadsheet.Tests
                 using var writer = new SpreadsheetFactory().Create("订单", new[] { "Name", "Date", "Price" });
                 writer.Set(2, "Price", 0.75m);
                 writer.Set(2, "Name", "梨");
+                CultureInfo.CurrentCulture = new CultureInfo("th-TH");
                 writer.Set(0, "Date", new DateTime(2024, 5, 6, 13, 30, 0));
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
                 writer.Set(0, "Name", "苹果");
                 writer.Set(0, "Price", 1234.5m);
                 writer.Set(1, "Name", "桃子");
