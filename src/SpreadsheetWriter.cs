@@ -120,8 +120,7 @@ namespace Moonlit.Office.Spreadsheet
             {
                 row.Append(new Cell());
             }
-            var cell = row.Elements<Cell>().Skip(index).First();
-            return cell;
+            return row.Elements<Cell>().Skip(index).First();
         }
 
         private Row GetOrCreateRow(int rowIndex)
@@ -133,8 +132,7 @@ namespace Moonlit.Office.Spreadsheet
             {
                 sheetData.Append(new Row());
             }
-            var row = sheetData.Elements<Row>().Skip(rowIndex).First();
-            return row;
+            return sheetData.Elements<Row>().Skip(rowIndex).First();
         }
 
         private int GetIndex(string title)
