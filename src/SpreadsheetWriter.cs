@@ -39,7 +39,7 @@ namespace Moonlit.Office.Spreadsheet
             return _stream.ToArray();
         }
 
-        public static ISpreadsheetWriter Create(string title, string[] cellTitles)
+        public static ISpreadsheetWriter Create(string fileTitle, string[] cellTitles)
         {
             var stream = new MemoryStream();
             var spreadsheetDocument = SpreadsheetDocument.Create(stream, SpreadsheetDocumentType.Workbook);
@@ -57,7 +57,7 @@ namespace Moonlit.Office.Spreadsheet
             {
                 Id = spreadsheetDocument.WorkbookPart.GetIdOfPart(worksheetPart),
                 SheetId = 1,
-                Name = title,
+                Name = fileTitle,
             };
             sheets.Append(sheet);
             var sheetData = worksheetPart.Worksheet.GetFirstChild<SheetData>();
